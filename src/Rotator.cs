@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Rotator : MonoBehaviour
+{
+
+    void Update()
+    {
+        transform.Rotate(new Vector3(15, 0, 0) * Time.deltaTime);
+    }
+}
