@@ -41,6 +41,7 @@ public class GameTests
         Assert.Contains(Screen(), l => l.StartsWith("ship 50 -> bigplant0"));
         Player.Play(5.4f);
         Assert.DoesNotContain(Screen(), l => l.StartsWith("ship 50"));
-        Assert.Contains("bigplant0 evo01 outlined", Screen());
+        Assert.Contains("bigplant0 evo01", Screen());
+        Assert.Contains(Screen(), l => l.StartsWith("ship 45 -> bigplant1"));
     }
 }
