@@ -52,12 +52,13 @@ public class GameTests
     {
         StringWriter log = new StringWriter();
         Console.SetOut(log);
+        Console.SetError(log);
         Click("bigplant0");
         Click("bigplant0");
         Click("bigplant1");
         Click("bigplant0");
         Click("water0");
-        Assert.Contains("tried water as second obj", log.ToString());
+        Assert.Equal("tried water as second obj" + Environment.NewLine, log.ToString());
         Click("background");
         Click("fern0");
         Click("bigplant1");
@@ -144,11 +145,14 @@ public class GameTests
     {
         Player.Play(5);
         Player.Find("fern0").GetComponent<Plant>().AddPoints(10);
+        Player.Find("bigplant1").GetComponent<Plant>().AddPoints(110);
         Player.Play(14.9f);
         Assert.Contains("bigplant0 evo00", Screen());
         Player.Play(0.2f);
         Assert.Contains("bigplant0 dieing", Screen());
-        Player.Play(40);
+        Player.Play(30);
+        Assert.Contains("bigplant1 evo01", Screen());
+        Player.Play(10);
         Assert.Contains("bigplant0 dead", Screen());
         Assert.Contains("fern0 evo00", Screen());
         Player.Play(10);
