@@ -111,21 +111,13 @@ public static class Game
             {
                 AddPlant(objects[i], ship);
             }
+            if (i >= 4)
+            {
+                // The objects that PlantManager reveals sit in its fields of the same name.
+                typeof(PlantManager).GetField(names[i]).SetValue(pm, objects[i]);
+            }
         }
         pm.allplants = objects.Select(o => o.GetComponent<Plant>()).Where(p => p != null).ToArray();
-        pm.lettuce0 = objects[4];
-        pm.water1 = objects[5];
-        pm.bigplant2 = objects[6];
-        pm.fern1 = objects[7];
-        pm.lettuce1 = objects[8];
-        pm.bigplant3 = objects[9];
-        pm.fern2 = objects[10];
-        pm.lettuce2 = objects[11];
-        pm.lettuce3 = objects[12];
-        pm.bigplant4 = objects[13];
-        pm.lettuce4 = objects[14];
-        pm.fern3 = objects[15];
-        pm.fern4 = objects[16];
 
         GameObject background = new GameObject("background");
         background.transform.position = new Vector3(0, 0, 10);
