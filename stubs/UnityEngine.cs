@@ -215,7 +215,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            Player.Schedule(this, time, 0, () => Player.Call(this, methodName, null));
+            InvokeRepeating(methodName, time, 0);
         }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -344,8 +344,7 @@ namespace UnityEngine
         static void Frame(GameObject mouseOver)
         {
             now += frameTime;
-            List<GameObject> live = objects.Where(o => o.activeInHierarchy).ToList();
-            List<MonoBehaviour> behaviours = live.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            List<MonoBehaviour> behaviours = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
             foreach (MonoBehaviour b in behaviours.Where(b => !b.started))
             {
                 b.started = true;
