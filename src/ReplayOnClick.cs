@@ -8,6 +8,9 @@ public class ReplayOnClick : MonoBehaviour
 {
     private void OnMouseOver()
     {
-        SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
+        if (Input.GetMouseButtonDown(0))
+        {
+            SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
+        }
     }
 }

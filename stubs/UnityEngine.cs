@@ -307,14 +307,22 @@ namespace UnityEngine
         /// </summary>
         public static void Click(GameObject target)
         {
-            Frame(target);
+            Frame(target, true);
+        }
+
+        /// <summary>
+        /// One frame with the mouse over the object and no button down.
+        /// </summary>
+        public static void Hover(GameObject target)
+        {
+            Frame(target, false);
         }
 
         public static void Play(float seconds)
         {
             for (int i = (int)Math.Round(seconds / frameTime); i > 0; i--)
             {
-                Frame(null);
+                Frame(null, false);
             }
         }
 
@@ -341,7 +349,7 @@ namespace UnityEngine
             }
         }
 
-        static void Frame(GameObject mouseOver)
+        static void Frame(GameObject mouseOver, bool buttonDown)
         {
             now += frameTime;
             List<MonoBehaviour> behaviours = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
@@ -367,8 +375,8 @@ namespace UnityEngine
             }
             touching = overlaps;
 
-            mouseDown = mouseOver != null && mouseOver.activeInHierarchy;
-            if (mouseDown)
+            mouseDown = buttonDown;
+            if (mouseOver != null && mouseOver.activeInHierarchy)
             {
                 mouseOver.SendMessage("OnMouseOver");
             }

@@ -197,6 +197,9 @@ public class GameTests
         Click("bigplant0");
         Player.Play(31);
         Player.FindAll<PlantManager>()[0].endscreen.SetActive(true);
+        Player.Hover(Player.Find("replay"));
+        Player.Play(0.1f);
+        Assert.Contains("link water0 -> bigplant0", Screen());
         Click("replay");
         Player.Play(0.1f);
         Assert.Equal(new[] { "points 60", "bigplant0 evo00", "bigplant1 evo00", "fern0 evo00", "water0 water", "rotator 1.5" }, Screen());
